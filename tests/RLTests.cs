@@ -15,7 +15,7 @@ namespace RL.Tests
         // Each test starts from a fresh install with staff 001 张三, 002 李四, 003 王五 and their archives.
         public RLTests()
         {
-            Sql("delete from ls_staff; insert into ls_oa01 (component) select 'rl' where not exists (select 1 from ls_oa01 where component = 'rl')");
+            Sql("drop table if exists rl_rank; delete from ls_staff; insert into ls_oa01 (component) select 'rl' where not exists (select 1 from ls_oa01 where component = 'rl')");
             Assert.Equal(0, new RL_Install().createTable_rl().nException);
             Sql("insert into ls_staff (证件号, 姓名) values ('001', '张三'), ('002', '李四'), ('003', '王五')");
             Assert.Equal(0, list.updateA1().nException);

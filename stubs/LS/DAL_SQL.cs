@@ -73,7 +73,6 @@ namespace LS.DAL_SQL
                 {
                     new NpgsqlDataAdapter(command(conn, strSql, cmdParms)).Fill(dsinfo.ds);
                 }
-                dsinfo.dsrowscount = dsinfo.ds.Tables[0].Rows.Count;
             }
             catch (Exception ex)
             {
