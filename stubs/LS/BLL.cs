@@ -26,6 +26,12 @@ namespace LS.BLL
 
     public class LS_Allowpaging
     {
+        //页数，至少1页
+        private static int pages(int rowscount, int Record_Per_Page)
+        {
+            return Math.Max(1, (rowscount + Record_Per_Page - 1) / Record_Per_Page);
+        }
+
         /// <summary>
         /// 分页：nPageStart = 第nPage页的起始行，页码限在1与末页之间
         /// </summary>
@@ -37,8 +43,7 @@ namespace LS.BLL
                 allowpage.nException = 1;
                 return allowpage;
             }
-            int nPages = Math.Max(1, (rowscount + Record_Per_Page - 1) / Record_Per_Page);
-            allowpage.nPageStart = (Math.Min(Math.Max(nPage, 1), nPages) - 1) * Record_Per_Page;
+            allowpage.nPageStart = (Math.Min(Math.Max(nPage, 1), pages(rowscount, Record_Per_Page)) - 1) * Record_Per_Page;
             return allowpage;
         }
 
@@ -53,7 +58,7 @@ namespace LS.BLL
                 return allowpage;
             }
             StringBuilder sb = new StringBuilder();
-            for (int n = 1; (n - 1) * Record_Per_Page < Math.Max(rowscount, 1); n++)
+            for (int n = 1; n <= pages(rowscount, Record_Per_Page); n++)
             {
                 if (n == allowpage.nPageStart / Record_Per_Page + 1)
                 {
