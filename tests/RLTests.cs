@@ -156,15 +156,16 @@ namespace RL.Tests
             DataTable dt = ds.Tables.Add("all");
             dt.Columns.Add("工号"); dt.Columns.Add("部门"); dt.Columns.Add("电话");
             dt.Rows.Add("001", "办公室", "123");
-            dt.Rows.Add("002", "人事处", "456");
+            dt.Rows.Add("002", "办公室", "4\0");//PostgreSQL refuses the NUL: this row fails
+            dt.Rows.Add("003", "人事处", "456");
             string[] arrA = { "A1", "A4", "A17" };
 
             list.update_all(arrA, new[] { "A1", "A4" }, ds.Copy());//lengths differ: nothing written
             Assert.Equal(DBNull.Value, Archive("001")["A17"]);
 
-            list.update_all(arrA, new[] { "工号", "部门", "电话" }, ds);
+            Assert.Equal(1, list.update_all(arrA, new[] { "工号", "部门", "电话" }, ds).nException);//the failed row is not hidden by the one after it
             Assert.Equal(new object[] { DictId("A4", "办公室"), "123" }, new[] { Archive("001")["A4"], Archive("001")["A17"] });
-            Assert.Equal(new object[] { DictId("A4", "人事处"), "456" }, new[] { Archive("002")["A4"], Archive("002")["A17"] });
+            Assert.Equal(new object[] { DictId("A4", "人事处"), "456" }, new[] { Archive("003")["A4"], Archive("003")["A17"] });
         }
     }
 }

@@ -393,7 +393,11 @@ namespace RL.BLL
                     {
                         arrB[j] = ds.Tables["all"].Rows[i][arrEXCEL[j]].ToString();
                     }
-                    trinfo = rl_archivaldataDAO.update_all(arrA, arrB);
+                    LS.Model.transitinfo trrow = rl_archivaldataDAO.update_all(arrA, arrB);
+                    if (i == 0 || trrow.nException > 0)//保留失败行的结果
+                    {
+                        trinfo = trrow;
+                    }
                 }
 
             }
